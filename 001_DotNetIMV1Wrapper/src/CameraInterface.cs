@@ -12,6 +12,12 @@ namespace DotNetIMV1Wrapper
         /// </summary>
         protected unsafe IMV_CameraInterface* _cameraInterface;
 
+        // The start: a new native camera interface, released by Dispose.
+        public unsafe CameraInterface()
+        {
+            _cameraInterface = IMV_CameraInterface.Create();
+        }
+
         // Call when closing the camera interface.
         // Do not call more than once.
         private unsafe void DisableAndReleaseCameraInterface()

@@ -5,6 +5,8 @@ using Mirasys.Clients.Gateway.SDK.Recorder;
 using System;
 using System.Diagnostics;
 using System.Drawing;
+using System.Windows.Forms;
+using Mirasys.Clients.Gateway.SDK.Utility;
 
 // CameraSession
 
@@ -21,6 +23,7 @@ internal partial class CameraSession
     public int m_nCamera = 0;
 
     public string m__sActionInProgress = null;
+    public IntPtr m_hwndTime = IntPtr.Zero; // playback: the host's window that shows the frame time
 
     // playback options
     public int m_nPlaybackSpeed;        //1=decoding all frames; >1=not all frames without deinterlacing, only display some frames
@@ -82,6 +85,15 @@ internal partial class CameraSession
             m__videoStream.VideoStreamingType = VideoStreamingType.VIDEO_PREFERRED_SIZE;
         }
     }
+    // The reverse of Close: the camera's channel in the group, at the size of the rectangle.
+    public void Open(RECT pRect)
+    {
+        m__videoStream = m__group.CreateVideoStreamingChannel(m__camera);
+        m__videoStream.VideoFrame += OnVideoFrame;
+        Refresh(new System.Drawing.Size(pRect.right - pRect.left, pRect.bottom - pRect.top));
+        m__videoStream.Subscribe();
+    }
+
     /// <summary>
     /// The stream is unsubscribed before the handler is detached. Clearing the last frame makes
     /// GetImage return null and GetTime return 0 afterwards. The PTZ channel is left alone and has
@@ -132,6 +144,34 @@ internal partial class CameraSession
         // This only invalidates the host window; the frame is drawn when that window next
         // repaints.
         Module1.RedrawWindow(m_hwnd, 0, 0, 1u); // RDW_INVALIDATE
+    }
+
+    // The host window's drawing: the last image scaled to it, the view name, the pending action
+    // and, for playback, the time of the frame shown, also the text of the time window.
+    public void OnPaint(object sender, PaintEventArgs e)
+    {
+        Control wnd = (Control)sender;
+        Image img = GetImage();
+        if (img != null)
+        {
+            e.Graphics.DrawImage(img, wnd.ClientRectangle);
+        }
+
+        string sText = GetViewName();
+        if (IsPlayBack() && GetTime() != 0)
+        {
+            string sTime = TimeConverter.ToDateTime(GetTime()).ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss.f");
+            sText += "\n" + sTime;
+            Control wndTime = Control.FromHandle(m_hwndTime);
+            if (wndTime != null && wndTime.Text != sTime)
+                wndTime.Text = sTime;
+        }
+        if (m__sActionInProgress != null)
+            sText += "\n" + m__sActionInProgress;
+
+        SizeF size = e.Graphics.MeasureString(sText, wnd.Font);
+        e.Graphics.FillRectangle(Brushes.Black, 0, wnd.ClientSize.Height - size.Height - 4, size.Width + 8, size.Height + 4);
+        e.Graphics.DrawString(sText, wnd.Font, Brushes.Yellow, 4, wnd.ClientSize.Height - size.Height - 2);
     }
 
     public void OnPtzEventReceived(object aSource, PtzCameraEventArgs aPtzArgs)

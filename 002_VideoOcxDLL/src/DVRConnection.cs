@@ -368,6 +368,9 @@ internal partial class DVRConnection : IDisposable
     public void OnUserStatusChanged(object aSource, AuthenticationEventArgs aArgs)
     {
     }
+    public void OnProfileEventReceived(object aSource, ProfileEventArgs aArgs)
+    {
+    }
 
     public void OnRecorderEventReceived(object aSource, RecorderEventArgs aArgs)
     {

@@ -4,239 +4,239 @@ using System.Runtime.InteropServices;
 
 internal unsafe partial class Module1
 {
-	[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "??1CVideoStreamCtrl@@MAE@XZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "??1CVideoStreamCtrl@@MAE@XZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe sbyte SimpleStringGetAt(ATL.x* p0, int p1);
 
-	[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "??1CVideoStreamCtrl@@MAE@XZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "??1CVideoStreamCtrl@@MAE@XZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	[return: MarshalAs(UnmanagedType.U1)]
 	public static extern unsafe bool SimpleStringIsEmpty(ATL.x* p0);
 
-	[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?Format@CString@@QBAXPBDZZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?Format@CString@@QBAXPBDZZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe ATL.w* StringFormat(ATL.w* p0, sbyte* p1);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "strcpy_s", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "strcpy_s", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void SimpleStringCopyChars(ATL.x* p0, sbyte* p1, int p2, sbyte* p3, int p4);
 
-	[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?DestructElements@CString@@SAXPAPAD_J@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?DestructElements@CString@@SAXPAPAD_J@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe ATL.w* StringConstruct(ATL.w* p0, ATL.IAtlStringMgr* p1);
 
-	[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?GetMgrThreadState@AtlStrings@ATL@@YAPAUAtlStringMgrThreadState@12@XZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?GetMgrThreadState@AtlStrings@ATL@@YAPAUAtlStringMgrThreadState@12@XZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe ATL.IAtlStringMgr* StringGetManager(ATL.w* p0);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "strcat_s", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "strcat_s", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int strcat_s(sbyte* p0, uint p1, sbyte* p2);
 
-	[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "??YCString@@QAEAAV0@PADZZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "??YCString@@QAEAAV0@PADZZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe ATL.w* StringAssign(ATL.w* p0, char* p1);
 
-	[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?InitHashTable@CMapStringToString@@QAEXIH@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?InitHashTable@CMapStringToString@@QAEXIH@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void** MapPtrIndex(CMapStringToPtr* p0, sbyte* p1);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "_mktime64", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "_mktime64", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe long _mktime64(tm* p0);
 
-	[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "VariantTimeToSystemTime", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("oleaut32.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "VariantTimeToSystemTime", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int VariantTimeToSystemTime(double p0, _SYSTEMTIME* p1);
 
-	[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "??YCString@@QAEAAV0@PAD@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "??YCString@@QAEAAV0@PAD@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe ATL.w* StringAssign(ATL.w* p0, ATL.w* p1);
 
-	[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?InsertAt@CPtrArray@@QAEXHHH@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?InsertAt@CPtrArray@@QAEXHHH@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void PtrArraySetSize(CPtrArray* p0, int p1, int p2);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "raise", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "raise", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern int raise(int p0);
 
-	[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "AfxMessageBox", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("mfc140.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "AfxMessageBox", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int AfxMessageBox(sbyte* p0, uint p1, uint p2);
 
-	[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "??1CPtrArray@@UAE@XZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "??1CPtrArray@@UAE@XZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void PtrArrayDestruct(CPtrArray* p0);
 
-	[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "??1CPtrArray@@UAE@XZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "??1CPtrArray@@UAE@XZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe CPtrArray* PtrArrayConstruct(CPtrArray* p0);
 
-	[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?SetAtGrow@CPtrArray@@QAEXHPAX@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?SetAtGrow@CPtrArray@@QAEXHPAX@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void PtrArrayRemoveAt(CPtrArray* p0, int p1, int p2);
 
-	[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "AfxThrowInvalidArgException", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("mfc140.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "AfxThrowInvalidArgException", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern void AfxThrowInvalidArgException();
 
-	[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?InsertAt@CPtrArray@@QAEXHPAX@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?InsertAt@CPtrArray@@QAEXHPAX@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void PtrArrayInsertAt(CPtrArray* p0, int p1, void* p2);
 
-	[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "??1CPaintDC@@UAE@XZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "??1CPaintDC@@UAE@XZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void PaintDCDestruct(CPaintDC* p0);
 
-	[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "??0CPaintDC@@QAE@PAVCWnd@@@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "??0CPaintDC@@QAE@PAVCWnd@@@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe CPaintDC* PaintDCConstruct(CPaintDC* p0, CWnd* p1);
 
-	[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "KillTimer", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("user32.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "KillTimer", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int KillTimer(HWND__* p0, uint p1);
 
-	[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?UpdateWindow@CWnd@@QAEHXZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?UpdateWindow@CWnd@@QAEHXZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int WndDefault(CWnd* p0);
 
-	[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "GetClientRect", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("user32.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "GetClientRect", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int GetClientRect(HWND__* p0, tagRECT* p1);
 
-	[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "InvalidateRect", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("user32.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "InvalidateRect", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int InvalidateRect(HWND__* p0, tagRECT* p1, int p2);
 
-	[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?SetTimer@CWnd@@QAEIIIP6AXPAV1@III@Z@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?SetTimer@CWnd@@QAEIIIP6AXPAV1@III@Z@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int WndAttach(CWnd* p0, HWND__* p1);
 
-	[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "??Y@YGAAVCString@@AAV0@PBD@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "??Y@YGAAVCString@@AAV0@PBD@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe ATL.w* StringConstruct(ATL.w* p0, ATL.w* p1);
 
-	[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "VerQueryValueA", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("version.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "VerQueryValueA", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int VerQueryValueA(void* p0, sbyte* p1, void** p2, uint* p3);
 
-	[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "GetFileVersionInfoA", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("version.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "GetFileVersionInfoA", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int GetFileVersionInfoA(sbyte* p0, uint p1, uint p2, void* p3);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "new", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "new", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void* NewArray(uint p0);
 
-	[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "GetFileVersionInfoSizeA", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("version.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "GetFileVersionInfoSizeA", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe uint GetFileVersionInfoSizeA(sbyte* p0, uint* p1);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "new", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "new", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void* @new(uint p0);
 
-	[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "RedrawWindow", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("user32.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "RedrawWindow", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int RedrawWindow(HWND__* p0, tagRECT* p1, HRGN__* p2, uint p3);
 
-	[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "Sleep", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("kernel32.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "Sleep", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern void Sleep(uint p0);
 
-	[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?Lookup@CMapStringToString@@QBEHPBDAAVCString@@@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?Lookup@CMapStringToString@@QBEHPBDAAVCString@@@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int MapStringLookup(CMapStringToString* p0, sbyte* p1, ATL.w* p2);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "atoi", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "atoi", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int atoi(sbyte* p0);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "isdigit", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "isdigit", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern int isdigit(int p0);
 
-	[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "??YCString@@QAEAAV0@PBD@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "??YCString@@QAEAAV0@PBD@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe ATL.w* StringConstruct(ATL.w* p0, sbyte* p1);
 
-	[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?AllocBuffer@CString@@QBEPADH@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?AllocBuffer@CString@@QBEPADH@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe sbyte* SimpleStringGetString(ATL.x* p0);
 
-	[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?GetLength@CString@@QBEHXZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?GetLength@CString@@QBEHXZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int SimpleStringGetLength(ATL.x* p0);
 
-	[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?GetBuffer@CString@@QAEPADH@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?GetBuffer@CString@@QAEPADH@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe sbyte* SimpleStringGetBuffer(ATL.x* p0, int p1);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "strlen", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "strlen", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int StringLength(sbyte* p0);
 
-	[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "??YCString@@QAEAAV0@PBD@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "??YCString@@QAEAAV0@PBD@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe ATL.w* StringAssign(ATL.w* p0, sbyte* p1);
 
-	[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?LookupAndRemove@CMapStringToString@@QAEHPBDAAVCString@@@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?LookupAndRemove@CMapStringToString@@QAEHPBDAAVCString@@@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe ATL.w* MapStringIndex(CMapStringToString* p0, sbyte* p1);
 
-	[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "GetPrivateProfileStringA", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("kernel32.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "GetPrivateProfileStringA", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe uint GetPrivateProfileStringA(sbyte* p0, sbyte* p1, sbyte* p2, sbyte* p3, uint p4, sbyte* p5);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "strcmp", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "strcmp", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int strcmp(sbyte* p0, sbyte* p1);
 
-	[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "AfxThrowMemoryException", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("mfc140.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "AfxThrowMemoryException", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern void AfxThrowMemoryException();
 
-	[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "AfxThrowOleException", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("mfc140.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "AfxThrowOleException", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern void AfxThrowOleException(int p0);
 
-	[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "??YCString@@QAEAAV0@PBD@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "??YCString@@QAEAAV0@PBD@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe ATL.x* SimpleStringConstruct(ATL.x* p0, ATL.IAtlStringMgr* p1);
 
-	[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "AfxGetStringManager", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("mfc140.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "AfxGetStringManager", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe ATL.IAtlStringMgr* AfxGetStringManager();
 
-	[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?GetPointer@CPtrArray@@QBEQAPAXXZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?GetPointer@CPtrArray@@QBEQAPAXXZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe ATL.w* StringConstruct(ATL.w* p0);
 
-	[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "GetPrivateProfileSectionNamesA", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("kernel32.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "GetPrivateProfileSectionNamesA", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe uint GetPrivateProfileSectionNamesA(sbyte* p0, uint p1, sbyte* p2);
 
-	[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?RemoveAll@CMapStringToString@@QAEXXZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?RemoveAll@CMapStringToString@@QAEXXZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void MapStringRemoveAll(CMapStringToString* p0);
 
-	[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "WritePrivateProfileStringA", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("kernel32.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "WritePrivateProfileStringA", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int WritePrivateProfileStringA(sbyte* p0, sbyte* p1, sbyte* p2, sbyte* p3);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "_access", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "_access", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int _access(sbyte* p0, int p1);
 
-	[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "GetCurrentDirectoryA", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("kernel32.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "GetCurrentDirectoryA", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe uint GetCurrentDirectoryA(uint p0, sbyte* p1);
 
-	[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?GetStartPosition@CMapStringToString@@QBEJXZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?GetStartPosition@CMapStringToString@@QBEJXZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe CMapStringToString* MapStringConstruct(CMapStringToString* p0, int p1);
 
-	[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?RemoveAll@CMapStringToString@@QAEXXZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?RemoveAll@CMapStringToString@@QAEXXZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void MapStringDestruct(CMapStringToString* p0);
 
-	[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "??1CString@@QAE@XZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "??1CString@@QAE@XZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void SimpleStringDestruct(ATL.x* p0);
 
-	[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "??1CString@@QAE@XZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "??1CString@@QAE@XZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void StringDestruct(ATL.w* p0);
 
-	[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?GetSafeHwnd@CWnd@@QBEPAUHWND__@@XZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?GetSafeHwnd@CWnd@@QBEPAUHWND__@@XZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe HWND__* WndGetSafeHwnd(CWnd* p0);
 
-	[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?GetDlgItem@CWnd@@QBEPAV1@H@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?GetDlgItem@CWnd@@QBEPAV1@H@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe CWnd* WndGetParent(CWnd* p0);
 
-	[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?RestoreAlpha@CStatic@@IAEXXZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?RestoreAlpha@CStatic@@IAEXXZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void WndRestore(CWnd* p0);
 
-	[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?OnPaint@CStatic@@IAEXXZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?OnPaint@CStatic@@IAEXXZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void StaticOnPaint(CStatic* p0);
 
-	[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "EnableWindow", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("user32.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "EnableWindow", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int EnableWindow(HWND__* p0, int p1);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "delete", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "delete", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void DeleteArray(void* p0);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "delete", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "delete", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void delete(void* p0);
 
-	[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "SetLastError", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("kernel32.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "SetLastError", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern void SetLastError(uint p0);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "memset", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "memset", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void* memset(void* p0, int p1, uint p2);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "memcpy", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "memcpy", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void* memcpy(void* p0, void* p1, uint p2);
 
-	[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "gethostbyname", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("ws2_32.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "gethostbyname", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe hostent* gethostbyname(sbyte* p0);
 
-	[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "inet_addr", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("ws2_32.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "inet_addr", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe uint inet_addr(sbyte* p0);
 
-	[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "select", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("ws2_32.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "select", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int select(int p0, fd_set* p1, fd_set* p2, fd_set* p3, timeval* p4);
 
-	[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "LoadLibraryA", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("kernel32.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "LoadLibraryA", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe HINSTANCE__* LoadLibraryA(sbyte* p0);
 
-	[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "WSAStartup", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("ws2_32.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "WSAStartup", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int WSAStartup(ushort p0, WSAData* p1);
 
-	[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "WSACleanup", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("ws2_32.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "WSACleanup", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern int WSACleanup();
 
-	[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "FreeLibrary", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
+	[DllImport("kernel32.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "FreeLibrary", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int FreeLibrary(HINSTANCE__* p0);
 
 	internal static unsafe CVideoDll* VideoDllAssign(CVideoDll* n, CVideoDll* p)
@@ -259,28 +259,28 @@ internal unsafe partial class Module1
 	{
 		// The CWnd keeps its window handle at offset 32; every wrapper below that calls a Win32
 		// window function reads the same slot.
-		int p = GetSessionId(*(HWND__**)((int)n + 32));
+		int p = GetSessionId(*(HWND__**)((long)n + 32));
 		return p;
 	}
 
 	internal static unsafe CameraSession VideoStreamCtrlGetSession(CVideoStreamCtrl* n)
 	{
 		// Offset 84 holds the GCHandle slot that keeps the managed CameraSession for this control.
-		CameraSession p = SessionRootValue((y*)((int)n + 84));
+		CameraSession p = SessionRootValue((y*)((long)n + 84));
 		return p;
 	}
 
 	internal static unsafe void MirasysInit(CMirasysDll* n, sbyte* pszIPAddress, sbyte* pszUserName, sbyte* pszPassword, int nPort)
 	{
-		ConnectionRootGet((z*)((int)n + 4)).Init(pszIPAddress, pszUserName, pszPassword, nPort);
+		ConnectionRootGet((z*)((long)n + 4)).Init((IntPtr)pszIPAddress, (IntPtr)pszUserName, (IntPtr)pszPassword, nPort);
 	}
 
 	internal static unsafe int MirasysGetMaxCamera(CMirasysDll* n)
 	{
 		int result;
-		if (ConnectionRootGet((z*)((int)n + 4)).IsOnline())
+		if (ConnectionRootGet((z*)((long)n + 4)).IsOnline())
 		{
-			result = ConnectionRootGet((z*)((int)n + 4)).GetMaxCamera();
+			result = ConnectionRootGet((z*)((long)n + 4)).GetMaxCamera();
 		}
 		else
 		{
@@ -313,7 +313,7 @@ internal unsafe partial class Module1
 
 	internal static unsafe sbyte* MapProfileGetPath(CMapProfile* n)
 	{
-		sbyte* p = (sbyte*)((int)n + 28);
+		sbyte* p = (sbyte*)((long)n + 28);
 		return p;
 	}
 
@@ -343,8 +343,8 @@ internal unsafe partial class Module1
 	{
 		// Width is right - left and height is bottom - top, read from the RECT at offsets 0, 4, 8
 		// and 12. Example: {10, 20, 330, 260} gives 320 x 240.
-		System.Drawing.Size p = new System.Drawing.Size(*(int*)((int)pRect + 8) - *(int*)pRect, *(int*)((int)pRect + 12) - *(int*)((int)pRect + 4));
-		SessionRootDereference((y*)((int)n + 84)).Refresh(p);
+		System.Drawing.Size p = new System.Drawing.Size(*(int*)((long)pRect + 8) - *(int*)pRect, *(int*)((long)pRect + 12) - *(int*)((long)pRect + 4));
+		SessionRootDereference((y*)((long)n + 84)).Refresh(p);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -367,11 +367,11 @@ internal unsafe partial class Module1
 	{
 		// Linear scan over the control list at object offset 8. The first control whose window
 		// handle equals the id wins; none matching gives null.
-		for (int i = 0; i < PtrArrayGetSize((CPtrArray*)((int)n + 8)); i++)
+		for (int i = 0; i < PtrArrayGetSize((CPtrArray*)((long)n + 8)); i++)
 		{
-			if (VideoStreamCtrlGetSessionId(*(CVideoStreamCtrl**)PtrArrayIndex((CPtrArray*)((int)n + 8), i)) == nSessionId)
+			if (VideoStreamCtrlGetSessionId(*(CVideoStreamCtrl**)PtrArrayIndex((CPtrArray*)((long)n + 8), i)) == nSessionId)
 			{
-				return *(CVideoStreamCtrl**)PtrArrayIndex((CPtrArray*)((int)n + 8), i);
+				return *(CVideoStreamCtrl**)PtrArrayIndex((CPtrArray*)((long)n + 8), i);
 			}
 		}
 		return null;
@@ -383,11 +383,11 @@ internal unsafe partial class Module1
 	/// </summary>
 	internal static unsafe CameraSession MirasysGetSession(CMirasysDll* n, int nSessionId)
 	{
-		for (int i = 0; i < PtrArrayGetSize((CPtrArray*)((int)n + 8)); i++)
+		for (int i = 0; i < PtrArrayGetSize((CPtrArray*)((long)n + 8)); i++)
 		{
-			if (VideoStreamCtrlGetSessionId(*(CVideoStreamCtrl**)PtrArrayIndex((CPtrArray*)((int)n + 8), i)) == nSessionId)
+			if (VideoStreamCtrlGetSessionId(*(CVideoStreamCtrl**)PtrArrayIndex((CPtrArray*)((long)n + 8), i)) == nSessionId)
 			{
-				return VideoStreamCtrlGetSession(*(CVideoStreamCtrl**)PtrArrayIndex((CPtrArray*)((int)n + 8), i));
+				return VideoStreamCtrlGetSession(*(CVideoStreamCtrl**)PtrArrayIndex((CPtrArray*)((long)n + 8), i));
 			}
 		}
 		return null;
@@ -397,13 +397,13 @@ internal unsafe partial class Module1
 	{
 		try
 		{
-			for (int i = 0; i < PtrArrayGetSize((CPtrArray*)((int)n + 8)); i++)
+			for (int i = 0; i < PtrArrayGetSize((CPtrArray*)((long)n + 8)); i++)
 			{
 				// A control whose session handle has no target throws here. The catch below then
 				// ends the whole search, and later controls are not checked.
-				if (VideoStreamCtrlGetSession(*(CVideoStreamCtrl**)PtrArrayIndex((CPtrArray*)((int)n + 8), i)).m_nCamera == nCamera)
+				if (VideoStreamCtrlGetSession(*(CVideoStreamCtrl**)PtrArrayIndex((CPtrArray*)((long)n + 8), i)).m_nCamera == nCamera)
 				{
-					return VideoStreamCtrlGetSession(*(CVideoStreamCtrl**)PtrArrayIndex((CPtrArray*)((int)n + 8), i));
+					return VideoStreamCtrlGetSession(*(CVideoStreamCtrl**)PtrArrayIndex((CPtrArray*)((long)n + 8), i));
 				}
 			}
 		}
@@ -573,7 +573,7 @@ internal unsafe partial class Module1
 		{
 			// The channel is opened only to make it ready for later PTZ calls; the result is
 			// always false whatever happens.
-			MirasysGetSession(n, hLiveSession).PTZ_GetChannel(ConnectionRootGet((z*)((int)n + 4)).GetGwConnection());
+			MirasysGetSession(n, hLiveSession).PTZ_GetChannel(ConnectionRootGet((z*)((long)n + 4)).GetGwConnection());
 		}
 		catch (NullReferenceException ex)
 		{
@@ -599,7 +599,7 @@ internal unsafe partial class Module1
 	{
 		try
 		{
-			MirasysGetSession(n, hLiveSession).PTZ_GetChannel(ConnectionRootGet((z*)((int)n + 4)).GetGwConnection()).Stop();
+			MirasysGetSession(n, hLiveSession).PTZ_GetChannel(ConnectionRootGet((z*)((long)n + 4)).GetGwConnection()).Stop();
 		}
 		catch (NullReferenceException ex)
 		{
@@ -617,11 +617,11 @@ internal unsafe partial class Module1
 			{
 				// Every PTZ command passes hj(session.m_nCamera) as its second argument, always
 				// worked out from the session's camera number.
-				session.PTZ_GetChannel(ConnectionRootGet((z*)((int)n + 4)).GetGwConnection()).ZoomIn(hj(session.m_nCamera));
+				session.PTZ_GetChannel(ConnectionRootGet((z*)((long)n + 4)).GetGwConnection()).ZoomIn(hj(session.m_nCamera));
 			}
 			else
 			{
-				session.PTZ_GetChannel(ConnectionRootGet((z*)((int)n + 4)).GetGwConnection()).ZoomOut(hj(session.m_nCamera));
+				session.PTZ_GetChannel(ConnectionRootGet((z*)((long)n + 4)).GetGwConnection()).ZoomOut(hj(session.m_nCamera));
 			}
 		}
 		catch (NullReferenceException ex)
@@ -638,11 +638,11 @@ internal unsafe partial class Module1
 			session = MirasysGetSession(n, hLiveSession);
 			if (bFar)
 			{
-				session.PTZ_GetChannel(ConnectionRootGet((z*)((int)n + 4)).GetGwConnection()).FocusFar(hj(session.m_nCamera));
+				session.PTZ_GetChannel(ConnectionRootGet((z*)((long)n + 4)).GetGwConnection()).FocusFar(hj(session.m_nCamera));
 			}
 			else
 			{
-				session.PTZ_GetChannel(ConnectionRootGet((z*)((int)n + 4)).GetGwConnection()).FocusNear(hj(session.m_nCamera));
+				session.PTZ_GetChannel(ConnectionRootGet((z*)((long)n + 4)).GetGwConnection()).FocusNear(hj(session.m_nCamera));
 			}
 		}
 		catch (NullReferenceException ex)
@@ -662,19 +662,19 @@ internal unsafe partial class Module1
 			switch (cMode)
 			{
 				case 0:
-					session.PTZ_GetChannel(ConnectionRootGet((z*)((int)n + 4)).GetGwConnection()).Stop();
+					session.PTZ_GetChannel(ConnectionRootGet((z*)((long)n + 4)).GetGwConnection()).Stop();
 					break;
 				case 1:
-					session.PTZ_GetChannel(ConnectionRootGet((z*)((int)n + 4)).GetGwConnection()).Move((Mirasys.Clients.Gateway.SDK.Recorder.MotionDirection)2, hj(session.m_nCamera));
+					session.PTZ_GetChannel(ConnectionRootGet((z*)((long)n + 4)).GetGwConnection()).Move((Mirasys.Clients.Gateway.SDK.Recorder.MotionDirection)2, hj(session.m_nCamera));
 					break;
 				case 2:
-					session.PTZ_GetChannel(ConnectionRootGet((z*)((int)n + 4)).GetGwConnection()).Move((Mirasys.Clients.Gateway.SDK.Recorder.MotionDirection)3, hj(session.m_nCamera));
+					session.PTZ_GetChannel(ConnectionRootGet((z*)((long)n + 4)).GetGwConnection()).Move((Mirasys.Clients.Gateway.SDK.Recorder.MotionDirection)3, hj(session.m_nCamera));
 					break;
 				case 4:
-					session.PTZ_GetChannel(ConnectionRootGet((z*)((int)n + 4)).GetGwConnection()).Move((Mirasys.Clients.Gateway.SDK.Recorder.MotionDirection)0, hj(session.m_nCamera));
+					session.PTZ_GetChannel(ConnectionRootGet((z*)((long)n + 4)).GetGwConnection()).Move((Mirasys.Clients.Gateway.SDK.Recorder.MotionDirection)0, hj(session.m_nCamera));
 					break;
 				case 8:
-					session.PTZ_GetChannel(ConnectionRootGet((z*)((int)n + 4)).GetGwConnection()).Move((Mirasys.Clients.Gateway.SDK.Recorder.MotionDirection)1, hj(session.m_nCamera));
+					session.PTZ_GetChannel(ConnectionRootGet((z*)((long)n + 4)).GetGwConnection()).Move((Mirasys.Clients.Gateway.SDK.Recorder.MotionDirection)1, hj(session.m_nCamera));
 					break;
 			}
 		}
@@ -692,7 +692,7 @@ internal unsafe partial class Module1
 			presetName = MirasysGetPresetName(n, _session.m__camera, nPreset);
 			if (presetName != null)
 			{
-				_session.PTZ_GetChannel(ConnectionRootGet((z*)((int)n + 4)).GetGwConnection()).Preset(presetName);
+				_session.PTZ_GetChannel(ConnectionRootGet((z*)((long)n + 4)).GetGwConnection()).Preset(presetName);
 				// This text is stored on the session for its window to draw. The redraw below asks
 				// the window to repaint now rather than on its next timer or paint.
 				_session.m__sActionInProgress = "Loading " + presetName + " ...";
@@ -715,7 +715,7 @@ internal unsafe partial class Module1
 		{
 			try
 			{
-				Mirasys.Clients.Gateway.SDK.Recorder.CameraNode camera = ConnectionRootGet((z*)((int)n + 4)).GetCameraNode(nCamera);
+				Mirasys.Clients.Gateway.SDK.Recorder.CameraNode camera = ConnectionRootGet((z*)((long)n + 4)).GetCameraNode(nCamera);
 				if ((object)camera != null)
 				{
 					// The camera-based entry takes a zero-based preset index, while preset names
@@ -726,7 +726,7 @@ internal unsafe partial class Module1
 						// A PTZ channel is made directly from the recorder service because no open
 						// session holds one for this camera. A camera node that is not a PTZ node
 						// makes this cast throw InvalidCastException, which is not caught here.
-						Mirasys.Clients.Gateway.SDK.Recorder.PtzCameraChannel channel = ConnectionRootGet((z*)((int)n + 4)).GetGwConnection().SessionContext.RecorderService.CreatePtzCameraChannel((Mirasys.Clients.Gateway.SDK.Recorder.PtzCameraNode)camera);
+						Mirasys.Clients.Gateway.SDK.Recorder.PtzCameraChannel channel = ConnectionRootGet((z*)((long)n + 4)).GetGwConnection().SessionContext.RecorderService.CreatePtzCameraChannel((Mirasys.Clients.Gateway.SDK.Recorder.PtzCameraNode)camera);
 						channel.Preset(presetName);
 					}
 				}
@@ -927,7 +927,7 @@ internal unsafe partial class Module1
 
 	internal static unsafe ATL.COleDateTime.DateTimeStatus OleDateTimeGetStatus(ATL.COleDateTime* n)
 	{
-		ATL.COleDateTime.DateTimeStatus p = (ATL.COleDateTime.DateTimeStatus)(*(int*)((int)n + 8));
+		ATL.COleDateTime.DateTimeStatus p = (ATL.COleDateTime.DateTimeStatus)(*(int*)((long)n + 8));
 		return p;
 	}
 
@@ -948,13 +948,13 @@ internal unsafe partial class Module1
 
 	internal static unsafe void** PtrArrayElementAt(CPtrArray* n, int nIndex)
 	{
-		// Index must be in [0, size); the size is at offset 8 and the data pointer at offset 4,
-		// with 4-byte slots. Out of range throws through MFC.
-		if (nIndex < 0 || nIndex >= *(int*)((int)n + 8))
+		// Index must be in [0, size); the size is at offset 16 and the data pointer at offset 8,
+		// with pointer-sized slots (64-bit layout). Out of range throws through MFC.
+		if (nIndex < 0 || nIndex >= *(int*)((long)n + 16))
 		{
 			AfxThrowInvalidArgException();
 		}
-		void** p = (void**)(*(int*)((int)n + 4) + nIndex * 4);
+		void** p = (void**)(*(long*)((long)n + 8) + nIndex * sizeof(void*));
 		return p;
 	}
 
@@ -966,7 +966,7 @@ internal unsafe partial class Module1
 
 	internal static unsafe int PtrArrayGetSize(CPtrArray* n)
 	{
-		int p = *(int*)((int)n + 8);
+		int p = *(int*)((long)n + 16);
 		return p;
 	}
 
@@ -978,13 +978,13 @@ internal unsafe partial class Module1
 
 	internal static unsafe int RectWidth(CRect* n)
 	{
-		int p = *(int*)((int)n + 8) - *(int*)n;
+		int p = *(int*)((long)n + 8) - *(int*)n;
 		return p;
 	}
 
 	internal static unsafe int RectHeight(CRect* n)
 	{
-		int p = *(int*)((int)n + 12) - *(int*)((int)n + 4);
+		int p = *(int*)((long)n + 12) - *(int*)((long)n + 4);
 		return p;
 	}
 
@@ -995,7 +995,7 @@ internal unsafe partial class Module1
 
 	internal static unsafe int WndKillTimer(CWnd* n, uint nIDEvent)
 	{
-		int p = KillTimer(*(HWND__**)((int)n + 32), nIDEvent);
+		int p = KillTimer(*(HWND__**)((long)n + 32), nIDEvent);
 		return p;
 	}
 
@@ -1006,12 +1006,12 @@ internal unsafe partial class Module1
 
 	internal static unsafe void WndGetClientRect(CWnd* n, tagRECT* lpRect)
 	{
-		GetClientRect(*(HWND__**)((int)n + 32), lpRect);
+		GetClientRect(*(HWND__**)((long)n + 32), lpRect);
 	}
 
 	internal static unsafe void WndInvalidate(CWnd* n, int bErase)
 	{
-		InvalidateRect(*(HWND__**)((int)n + 32), null, bErase);
+		InvalidateRect(*(HWND__**)((long)n + 32), null, bErase);
 	}
 
 	internal static unsafe void MapStringSetAt(CMapStringToString* n, sbyte* key, sbyte* newValue)
@@ -1060,12 +1060,12 @@ internal unsafe partial class Module1
 
 	internal static unsafe void WndDisable(CWnd* n)
 	{
-		EnableWindow(*(HWND__**)((int)n + 32), 0);
+		EnableWindow(*(HWND__**)((long)n + 32), 0);
 	}
 
 	internal static unsafe void WndEnable(CWnd* n)
 	{
-		EnableWindow(*(HWND__**)((int)n + 32), 1);
+		EnableWindow(*(HWND__**)((long)n + 32), 1);
 	}
 
 	internal static unsafe _CPING* PingConstruct(_CPING* n)

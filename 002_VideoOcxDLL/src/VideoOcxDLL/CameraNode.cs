@@ -1,6 +1,5 @@
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-using Svr_Prog_Api_CS_Namespace;
 using log4net;
 using System.Net.Sockets;
 using System.Timers;
