@@ -15,14 +15,6 @@ public unsafe class PlaybackTests
         return Host.NextFrame(session) - first;
     }
 
-    // Stops and lets a frame already on its way arrive.
-    static long Halt(Host host, int hSession)
-    {
-        Module1.MirasysPlaybackStop(host.N, hSession);
-        Thread.Sleep(300);
-        return host.Session(hSession).GetTime();
-    }
-
     [Fact]
     public void PlaybackStartsAtItsTimeAndPlaysStopsAndRewinds()
     {
@@ -36,7 +28,8 @@ public unsafe class PlaybackTests
 
             Module1.MirasysPlaybackPlay(host.N, hSession);
             Assert.Equal(200, Stride(session));
-            long stopped = Halt(host, hSession);
+            Module1.MirasysPlaybackStop(host.N, hSession);
+            long stopped = session.GetTime();
             Thread.Sleep(400);
             Assert.Equal(stopped, session.GetTime());
             Module1.MirasysPlaybackRewind(host.N, hSession);
@@ -65,7 +58,8 @@ public unsafe class PlaybackTests
             Module1.MirasysPlaybackSpeed(host.N, hSession, 1);
             Assert.Equal(-400, Stride(session)); // Rewind(1)
 
-            long stopped = Halt(host, hSession);
+            Module1.MirasysPlaybackStop(host.N, hSession);
+            long stopped = session.GetTime();
             Module1.MirasysPlaybackSpeed(host.N, hSession, 1);
             Assert.Equal(0, session.m_nPlaybackSpeed);
             Thread.Sleep(400);

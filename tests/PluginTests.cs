@@ -195,7 +195,7 @@ public unsafe class PluginTests
             Assert.Equal(focus, camera.Focus);
 
             // Each mode bit turns one way until mode 0 or StopMove; combined bits do nothing.
-            Assert.True(Turns(host, hPtz, 1, camera) .pan < 0);
+            Assert.True(Turns(host, hPtz, 1, camera).pan < 0);
             Assert.True(Turns(host, hPtz, 2, camera).pan > 0);
             Assert.True(Turns(host, hPtz, 4, camera).tilt > 0);
             Assert.True(Turns(host, hPtz, 8, camera).tilt < 0);

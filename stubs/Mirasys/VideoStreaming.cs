@@ -66,8 +66,8 @@ namespace Mirasys.Clients.Gateway.SDK.Recorder
             {
                 Run(0);
                 m_position = TimeConverter.ToUtcTime(aTime);
+                SendAll();
             }
-            SendAll();
         }
 
         public void Play() { Run(1); }
@@ -104,8 +104,8 @@ namespace Mirasys.Clients.Gateway.SDK.Recorder
             {
                 Run(0);
                 m_position += ms;
+                SendAll();
             }
-            SendAll();
         }
 
         void Tick()
@@ -115,20 +115,18 @@ namespace Mirasys.Clients.Gateway.SDK.Recorder
                 if (m_rate == 0)
                     return;
                 m_position += (long)(m_rate * FrameInterval);
+                SendAll();
             }
-            SendAll();
         }
 
+        // Called under the group's lock: frames go out in the order of their times, none after Stop.
         void SendAll()
         {
-            long position;
-            lock (this)
-                position = m_position;
-            if (position < 0)
+            if (m_position < 0)
                 return;
             lock (m_channels)
                 foreach (VideoStreamingChannel channel in m_channels)
-                    channel.Send(position);
+                    channel.Send(m_position);
         }
     }
 
