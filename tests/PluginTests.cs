@@ -247,14 +247,19 @@ public unsafe class PluginTests
             Module1.MirasysPtzGotoCameraPreset(host.N, 3, 1);
             Assert.Equal("Preset 2", camera.CurrentPreset);
 
-            // An unknown session only writes a trace line.
+            // An unknown session, and a fixed camera by session or by camera, only write trace lines.
+            int hFixed = host.OpenLive(host.View2, 1);
             StringWriter trace = new StringWriter();
             TextWriterTraceListener listener = new TextWriterTraceListener(trace);
             Trace.Listeners.Add(listener);
             Module1.MirasysPtzGotoPreset(host.N, hPtz, 1);
+            Module1.MirasysPtzGotoPreset(host.N, hFixed, 1);
+            Module1.MirasysPtzGotoCameraPreset(host.N, 2, 0);
             Trace.Listeners.Remove(listener);
             listener.Flush();
             Assert.Contains("CMirasysDll::PTZ_GotoPreset", trace.ToString());
+            Assert.Equal(2, trace.ToString().Split(new[] { "CMirasysDll::PTZ_GetPresetName" }, StringSplitOptions.None).Length - 1);
+            Assert.Null(host.Session(hFixed).m__sActionInProgress);
             Assert.Equal("Preset 2", camera.CurrentPreset);
         }
     }

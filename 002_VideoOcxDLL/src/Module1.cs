@@ -724,8 +724,7 @@ internal unsafe partial class Module1
 					if (presetName != null)
 					{
 						// A PTZ channel is made directly from the recorder service because no open
-						// session holds one for this camera. A camera node that is not a PTZ node
-						// makes this cast throw InvalidCastException, which is not caught here.
+						// session holds one for this camera.
 						Mirasys.Clients.Gateway.SDK.Recorder.PtzCameraChannel channel = ConnectionRootGet((z*)((long)n + 4)).GetGwConnection().SessionContext.RecorderService.CreatePtzCameraChannel((Mirasys.Clients.Gateway.SDK.Recorder.PtzCameraNode)camera);
 						channel.Preset(presetName);
 					}
@@ -783,9 +782,8 @@ internal unsafe partial class Module1
 	{
 		try
 		{
-			// The cast throws InvalidCastException, not NullReferenceException, for a camera that
-			// is not a PTZ node, so that case is not caught here.
-			System.Collections.Generic.IList<string> presets = ((Mirasys.Clients.Gateway.SDK.Recorder.PtzCameraNode)_camera).Presets;
+			// A camera that is not a PTZ node gives null here, so the catch below traces it.
+			System.Collections.Generic.IList<string> presets = (_camera as Mirasys.Clients.Gateway.SDK.Recorder.PtzCameraNode).Presets;
 			// Zero or negative preset numbers never match a name; the caller gets null and sends
 			// no preset command.
 			if (nPreset <= 0)
