@@ -37,8 +37,10 @@ public unsafe class PluginTests
         using (DVRConnection connection = new DVRConnection())
         {
             Init(connection, GatewaySite.Password);
+            Assert.Equal(0, connection.GetMaxCamera());
             Assert.True(connection.Connect());
             Assert.True(connection.IsOnline());
+            // The first layer's sub-layer is not counted as a camera.
             Assert.Equal(3, connection.GetMaxCamera());
             Assert.Equal("Yard PTZ", connection.GetCameraNode(3).Name);
             Assert.Null(connection.GetCameraNode(4));
@@ -127,9 +129,11 @@ public unsafe class PluginTests
             TextWriterTraceListener listener = new TextWriterTraceListener(trace);
             Trace.Listeners.Add(listener);
             session.OnVideoFrame(null, new VideoFrameEventArgs(FOURCC.MJPG, image, 42));
+            session.OnVideoFrame(null, new VideoFrameEventArgs(0x31564548u, image, 42)); // "HEV1", not in the table
             Trace.Listeners.Remove(listener);
             listener.Flush();
             Assert.Contains("MJPG", trace.ToString());
+            Assert.Contains("format 827737416 not", trace.ToString());
             Assert.NotEqual(42, session.GetTime());
         }
     }
@@ -207,6 +211,16 @@ public unsafe class PluginTests
 
             Module1.MirasysPtzClose(host.N, hPtz);
             Assert.Equal(PtzStatus.PTZ_CHANNEL_CLOSED, channel.PtzStatus);
+
+            // Opened again, its events still reach the session.
+            StringWriter trace = new StringWriter();
+            TextWriterTraceListener listener = new TextWriterTraceListener(trace);
+            Trace.Listeners.Add(listener);
+            Module1.MirasysPtzOpen(host.N, hPtz);
+            Module1.MirasysPtzZoom(host.N, hPtz, true);
+            Trace.Listeners.Remove(listener);
+            listener.Flush();
+            Assert.Contains("PTZ Event: ZOOM", trace.ToString());
         }
     }
 

@@ -201,8 +201,8 @@ internal partial class CameraSession
     {
         if (m__camera.NodeType == NodeType.PTZ_CAMERA)
         {
-            // The channel is created once and reused. Later calls reopen it only when it is
-            // neither opened nor opening, so repeated calls do not stack Open requests.
+            // The channel is created once and reused until PTZ_Close. Later calls reopen it only
+            // when it is neither opened nor opening, so repeated calls do not stack Open requests.
             if (m__ptzChannel == null)
             {
                 m__ptzChannel = _connection.SessionContext.RecorderService.CreatePtzCameraChannel((PtzCameraNode)m__camera);
@@ -223,6 +223,7 @@ internal partial class CameraSession
         {
             m__ptzChannel.PtzEventReceived -= OnPtzEventReceived;
             m__ptzChannel.Close();
+            m__ptzChannel = null; // the next PTZ_GetChannel makes a new one, with its handler
         }
     }
 }

@@ -85,7 +85,7 @@ internal partial class DVRConnection : IDisposable
     /// </summary>
     public bool IsOnline()
     {
-        if (m__connection != null && m__connection.SessionContext.ProfileService.CurrentProfile!=null) //ok, we are connected
+        if (m__connection != null && m__connection.SessionContext != null && m__connection.SessionContext.ProfileService.CurrentProfile!=null) //ok, we are connected
         {
             return true;
         }
@@ -208,6 +208,7 @@ internal partial class DVRConnection : IDisposable
                 m__connection.SessionContext.RequestValidation -= OnRequestValidation;
                 m__connection.SessionContext.ProfileService.UserStatusChanged -= OnUserStatusChanged;
                 m__connection.SessionContext.ProfileService.ProfileEventReceived -= OnProfileEventReceived;
+                m__connection.SessionContext.RecorderService.RecorderEventReceived -= OnRecorderEventReceived;
                 m__connection.Disconnect();
             }
         }
@@ -258,15 +259,15 @@ internal partial class DVRConnection : IDisposable
     }
 
     /// <summary>
-    /// Layers are scanned in the same order as GetCameraNode. Returns 0 when no layer holds a
-    /// camera.
+    /// Layers are scanned in the same order as GetCameraNode, and the cameras of the first layer
+    /// holding any are counted. Returns 0 offline or when no layer holds a camera.
     /// </summary>
     public int GetMaxCamera()
     {
         SiteNode aSite = null;
         SiteNode aElementsSite = null;
 
-        if (m__connection.SessionContext.ProfileService.CurrentProfile != null)
+        if (IsOnline())
         {
             aSite = m__connection.SessionContext.ProfileService.CurrentProfile;
             if (aSite.HasChildren)
@@ -278,13 +279,17 @@ internal partial class DVRConnection : IDisposable
                         aElementsSite = (SiteNode)aSite.Children[nLayer];
                         if (aElementsSite.HasChildren)
                         {
+                            int nCount = 0;
                             for (int nElement = 0; nElement < aElementsSite.Children.Count; nElement++)
                             {
                                 if (aElementsSite.Children[nElement].NodeType == NodeType.CAMERA || aElementsSite.Children[nElement].NodeType == NodeType.PTZ_CAMERA)
                                 {
-                                    return aElementsSite.Children.Count;   //currently no layout support, only the 1st layer elements
+                                    nCount++;   //currently no layout support, only the 1st layer elements
                                 }
                             }
+
+                            if (nCount > 0)
+                                return nCount;
                         }
                     }
                 }

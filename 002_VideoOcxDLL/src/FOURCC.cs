@@ -72,15 +72,18 @@ class FOURCC
 	
 	public static string ToString(UInt32 aFourcc)
 	{
-        // An empty table is the only signal that initialization has not run; two threads arriving
-        // together can both fill the shared dictionary, which is not thread-safe.
+        // An empty table is the only signal that initialization has not run; frames of several
+        // channels come on several threads, so the check and the filling are under the table's
+        // lock, and the table is only read once it is full.
+        lock (_formats)
         if (_formats.Count == 0)
         {
             InitializeFormats();
         }
-        // The indexer throws KeyNotFoundException for a code not in the table, so callers must
-        // pass a known code or catch the exception.
-        var lFourccName = _formats[aFourcc];
+        // A code not in the table is named by its number.
+        string lFourccName;
+        if (!_formats.TryGetValue(aFourcc, out lFourccName))
+            lFourccName = aFourcc.ToString();
 		return lFourccName;        
 	}
 }
