@@ -125,15 +125,13 @@ public unsafe class PluginTests
             }
 
             // A frame in another format is traced by its name and not kept.
-            StringWriter trace = new StringWriter();
-            TextWriterTraceListener listener = new TextWriterTraceListener(trace);
-            Trace.Listeners.Add(listener);
-            session.OnVideoFrame(null, new VideoFrameEventArgs(FOURCC.MJPG, image, 42));
-            session.OnVideoFrame(null, new VideoFrameEventArgs(0x31564548u, image, 42)); // "HEV1", not in the table
-            Trace.Listeners.Remove(listener);
-            listener.Flush();
-            Assert.Contains("MJPG", trace.ToString());
-            Assert.Contains("format 827737416 not", trace.ToString());
+            string trace = Traced(() =>
+            {
+                session.OnVideoFrame(null, new VideoFrameEventArgs(FOURCC.MJPG, image, 42));
+                session.OnVideoFrame(null, new VideoFrameEventArgs(0x31564548u, image, 42)); // "HEV1", not in the table
+            });
+            Assert.Contains("MJPG", trace);
+            Assert.Contains("format 827737416 not", trace);
             Assert.NotEqual(42, session.GetTime());
         }
     }
@@ -213,15 +211,25 @@ public unsafe class PluginTests
             Assert.Equal(PtzStatus.PTZ_CHANNEL_CLOSED, channel.PtzStatus);
 
             // Opened again, its events still reach the session.
-            StringWriter trace = new StringWriter();
-            TextWriterTraceListener listener = new TextWriterTraceListener(trace);
-            Trace.Listeners.Add(listener);
-            Module1.MirasysPtzOpen(host.N, hPtz);
-            Module1.MirasysPtzZoom(host.N, hPtz, true);
-            Trace.Listeners.Remove(listener);
-            listener.Flush();
-            Assert.Contains("PTZ Event: ZOOM", trace.ToString());
+            string trace = Traced(() =>
+            {
+                Module1.MirasysPtzOpen(host.N, hPtz);
+                Module1.MirasysPtzZoom(host.N, hPtz, true);
+            });
+            Assert.Contains("PTZ Event: ZOOM", trace);
         }
+    }
+
+    // The trace lines that the calls write.
+    static string Traced(Action calls)
+    {
+        StringWriter trace = new StringWriter();
+        TextWriterTraceListener listener = new TextWriterTraceListener(trace);
+        Trace.Listeners.Add(listener);
+        calls();
+        Trace.Listeners.Remove(listener);
+        listener.Flush();
+        return trace.ToString();
     }
 
     // Sends the mode and gives how far the camera turned in 100 ms.
@@ -263,16 +271,14 @@ public unsafe class PluginTests
 
             // An unknown session, and a fixed camera by session or by camera, only write trace lines.
             int hFixed = host.OpenLive(host.View2, 1);
-            StringWriter trace = new StringWriter();
-            TextWriterTraceListener listener = new TextWriterTraceListener(trace);
-            Trace.Listeners.Add(listener);
-            Module1.MirasysPtzGotoPreset(host.N, hPtz, 1);
-            Module1.MirasysPtzGotoPreset(host.N, hFixed, 1);
-            Module1.MirasysPtzGotoCameraPreset(host.N, 2, 0);
-            Trace.Listeners.Remove(listener);
-            listener.Flush();
-            Assert.Contains("CMirasysDll::PTZ_GotoPreset", trace.ToString());
-            Assert.Equal(2, trace.ToString().Split(new[] { "CMirasysDll::PTZ_GetPresetName" }, StringSplitOptions.None).Length - 1);
+            string trace = Traced(() =>
+            {
+                Module1.MirasysPtzGotoPreset(host.N, hPtz, 1);
+                Module1.MirasysPtzGotoPreset(host.N, hFixed, 1);
+                Module1.MirasysPtzGotoCameraPreset(host.N, 2, 0);
+            });
+            Assert.Contains("CMirasysDll::PTZ_GotoPreset", trace);
+            Assert.Equal(2, trace.Split(new[] { "CMirasysDll::PTZ_GetPresetName" }, StringSplitOptions.None).Length - 1);
             Assert.Null(host.Session(hFixed).m__sActionInProgress);
             Assert.Equal("Preset 2", camera.CurrentPreset);
         }
