@@ -4,6 +4,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
 using Mirasys.Clients.Gateway.SDK.Recorder;
 using Mirasys.Clients.Gateway.SDK.Utility;
@@ -32,6 +33,8 @@ namespace Mirasys.Clients.Common.Util
             "008080B0C8888888000000200060202020700000000800180808084848300080808890E09088000000602020202020700000000000D0A8A8A8880000000000B0C8888888000000000070888888700000" +
             "000000B0C888C8B0808000000068988898680808000000B0C8808080000000000070807008F00000004040F040404830000000000088888898680000000000888850502000000000008888A8A8500000" +
             "0000008850205088000000000088889868088870000000F8102040F800000018201060102018000000202020202020200000006010201820106000000048A890000000000000";
+        // The table's rows as bytes, read once and not for every frame.
+        static readonly byte[] GlyphRows = Enumerable.Range(0, Glyphs.Length / 2).Select(i => Convert.ToByte(Glyphs.Substring(i * 2, 2), 16)).ToArray();
 
         public static Image Draw(CameraNode camera, long utcTime, Size size, bool bLive)
         {
@@ -48,7 +51,7 @@ namespace Mirasys.Clients.Common.Util
             for (int i = 0; i < pixels.Length; i++)
                 pixels[i] = background;
             // One font pixel is scale x scale frame pixels, so the text grows with the frame.
-            int scale = Math.Max(1, size.Height / 240), x = 8, y = 8;
+            int scale = Math.Max(1, size.Height / 240), x = 8, y = 8, white = Color.White.ToArgb();
             foreach (char c in text)
             {
                 if (c == '\n')
@@ -60,12 +63,12 @@ namespace Mirasys.Clients.Common.Util
                 int glyph = (c >= ' ' && c <= '~' ? c : '?') - ' ';
                 for (int row = 0; row < 10; row++)
                 {
-                    int bits = Convert.ToInt32(Glyphs.Substring(glyph * 20 + row * 2, 2), 16);
+                    int bits = GlyphRows[glyph * 10 + row];
                     for (int column = 0; column < 6; column++)
                         if ((bits & (0x80 >> column)) != 0)
                             for (int py = y + row * scale; py < y + (row + 1) * scale && py < size.Height; py++)
                                 for (int px = x + column * scale; px < x + (column + 1) * scale && px < size.Width; px++)
-                                    pixels[py * size.Width + px] = Color.White.ToArgb();
+                                    pixels[py * size.Width + px] = white;
                 }
                 x += 6 * scale;
             }
