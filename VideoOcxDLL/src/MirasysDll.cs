@@ -11,7 +11,7 @@ internal unsafe partial class Module1
 {
 	// CVideoStreamCtrl's MFC message map lives in the native half.
 	[DllImport("VideoOcxDLL.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?GetThisMessageMap@CVideoStreamCtrl@@KAPBUAFX_MSGMAP@@XZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
-	public static extern unsafe AFX_MSGMAP* ho();
+	public static extern unsafe AFX_MSGMAP* VideoStreamCtrlGetThisMessageMap();
 
 	internal const int DefaultPtzSpeed = 5;
 
@@ -19,15 +19,15 @@ internal unsafe partial class Module1
 	{
 		// A zeroed CPtrArray at +8 is the empty control list.
 		memset(n, 0, (uint)sizeof(CMirasysDll));
-		ConnectionRootAssign(ConnectionRootConstruct((z*)((long)n + 4)), new DVRConnection());
+		ConnectionRootAssign(ConnectionRootConstruct((ConnectionRoot*)((long)n + 4)), new DVRConnection());
 		return n;
 	}
 
 	internal static unsafe void MirasysDestruct(CMirasysDll* n)
 	{
 		MirasysExit(n);
-		ConnectionRootGet((z*)((long)n + 4)).Dispose();
-		ConnectionRootDestruct((z*)((long)n + 4));
+		ConnectionRootGet((ConnectionRoot*)((long)n + 4)).Dispose();
+		ConnectionRootDestruct((ConnectionRoot*)((long)n + 4));
 		// The control list's data pointer: the CPtrArray at +8 holds it at its +8.
 		Marshal.FreeHGlobal(*(IntPtr*)((long)n + 16));
 	}
@@ -35,16 +35,16 @@ internal unsafe partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool MirasysIsOnline(CMirasysDll* n)
 	{
-		return ConnectionRootGet((z*)((long)n + 4)).IsOnline();
+		return ConnectionRootGet((ConnectionRoot*)((long)n + 4)).IsOnline();
 	}
 
 	internal static unsafe void MirasysExit(CMirasysDll* n)
 	{
 		while (PtrArrayGetSize((CPtrArray*)((long)n + 8)) > 0)
 		{
-			ie(n, VideoStreamCtrlGetSessionId(*(CVideoStreamCtrl**)PtrArrayIndex((CPtrArray*)((long)n + 8), 0)));
+			MirasysCloseSession(n, VideoStreamCtrlGetSessionId(*(CVideoStreamCtrl**)PtrArrayIndex((CPtrArray*)((long)n + 8), 0)));
 		}
-		ConnectionRootGet((z*)((long)n + 4)).Disconnect();
+		ConnectionRootGet((ConnectionRoot*)((long)n + 4)).Disconnect();
 	}
 
 	internal static unsafe int MirasysOpenLiveSession(CMirasysDll* n, tagRECT* pRect, HWND__* hwnd, int nCam)
@@ -79,7 +79,7 @@ internal unsafe partial class Module1
 	/// </summary>
 	internal static unsafe int MirasysOpenSession(CMirasysDll* n, tagRECT* pRect, HWND__* hwnd, int nCam, bool bPlayback)
 	{
-		DVRConnection connection = ConnectionRootGet((z*)((long)n + 4));
+		DVRConnection connection = ConnectionRootGet((ConnectionRoot*)((long)n + 4));
 		if (!connection.IsOnline() && !connection.Connect())
 		{
 			return 0;
@@ -92,7 +92,7 @@ internal unsafe partial class Module1
 		CVideoStreamCtrl* p = (CVideoStreamCtrl*)Marshal.AllocHGlobal(sizeof(CVideoStreamCtrl));
 		memset(p, 0, (uint)sizeof(CVideoStreamCtrl));
 		*(HWND__**)((long)p + 32) = hwnd;
-		SessionRootAssign(SessionRootConstruct((y*)((long)p + 84)), session);
+		SessionRootAssign(SessionRootConstruct((SessionRoot*)((long)p + 84)), session);
 		Control wnd = Control.FromHandle((IntPtr)hwnd);
 		if (wnd != null)
 		{
@@ -103,7 +103,7 @@ internal unsafe partial class Module1
 	}
 
 	// Closes the session whose id is hSession: its PTZ channel, its stream, its drawing, its control.
-	internal static unsafe void ie(CMirasysDll* n, int hSession)
+	internal static unsafe void MirasysCloseSession(CMirasysDll* n, int hSession)
 	{
 		CVideoStreamCtrl* p = MirasysFindControl(n, hSession);
 		if (p == null)
@@ -120,12 +120,12 @@ internal unsafe partial class Module1
 			wnd.Invalidate();
 		}
 		PtrArrayRemove((CPtrArray*)((long)n + 8), p);
-		SessionRootDestruct((y*)((long)p + 84));
+		SessionRootDestruct((SessionRoot*)((long)p + 84));
 		Marshal.FreeHGlobal((IntPtr)p);
 	}
 
 	// The PTZ speed of a camera: the host's setting PtzSpeed<n>, else the default.
-	internal static int hj(int nCamera)
+	internal static int GetPtzSpeed(int nCamera)
 	{
 		string sSpeed = ConfigurationManager.AppSettings["PtzSpeed" + nCamera];
 		return sSpeed != null ? int.Parse(sSpeed) : DefaultPtzSpeed;

@@ -5,29 +5,29 @@ using System.Runtime.InteropServices;
 internal unsafe partial class Module1
 {
 	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "??1CVideoStreamCtrl@@MAE@XZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
-	public static extern unsafe sbyte SimpleStringGetAt(ATL.x* p0, int p1);
+	public static extern unsafe sbyte SimpleStringGetAt(ATL.CSimpleStringT* p0, int p1);
 
 	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "??1CVideoStreamCtrl@@MAE@XZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	[return: MarshalAs(UnmanagedType.U1)]
-	public static extern unsafe bool SimpleStringIsEmpty(ATL.x* p0);
+	public static extern unsafe bool SimpleStringIsEmpty(ATL.CSimpleStringT* p0);
 
 	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?Format@CString@@QBAXPBDZZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
-	public static extern unsafe ATL.w* StringFormat(ATL.w* p0, sbyte* p1);
+	public static extern unsafe ATL.CStringT* StringFormat(ATL.CStringT* p0, sbyte* p1);
 
 	[DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "strcpy_s", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
-	public static extern unsafe void SimpleStringCopyChars(ATL.x* p0, sbyte* p1, int p2, sbyte* p3, int p4);
+	public static extern unsafe void SimpleStringCopyChars(ATL.CSimpleStringT* p0, sbyte* p1, int p2, sbyte* p3, int p4);
 
 	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?DestructElements@CString@@SAXPAPAD_J@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
-	public static extern unsafe ATL.w* StringConstruct(ATL.w* p0, ATL.IAtlStringMgr* p1);
+	public static extern unsafe ATL.CStringT* StringConstruct(ATL.CStringT* p0, ATL.IAtlStringMgr* p1);
 
 	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?GetMgrThreadState@AtlStrings@ATL@@YAPAUAtlStringMgrThreadState@12@XZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
-	public static extern unsafe ATL.IAtlStringMgr* StringGetManager(ATL.w* p0);
+	public static extern unsafe ATL.IAtlStringMgr* StringGetManager(ATL.CStringT* p0);
 
 	[DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "strcat_s", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int strcat_s(sbyte* p0, uint p1, sbyte* p2);
 
 	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "??YCString@@QAEAAV0@PADZZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
-	public static extern unsafe ATL.w* StringAssign(ATL.w* p0, char* p1);
+	public static extern unsafe ATL.CStringT* StringAssign(ATL.CStringT* p0, char* p1);
 
 	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?InitHashTable@CMapStringToString@@QAEXIH@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void** MapPtrIndex(CMapStringToPtr* p0, sbyte* p1);
@@ -39,7 +39,7 @@ internal unsafe partial class Module1
 	public static extern unsafe int VariantTimeToSystemTime(double p0, _SYSTEMTIME* p1);
 
 	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "??YCString@@QAEAAV0@PAD@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
-	public static extern unsafe ATL.w* StringAssign(ATL.w* p0, ATL.w* p1);
+	public static extern unsafe ATL.CStringT* StringAssign(ATL.CStringT* p0, ATL.CStringT* p1);
 
 	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?InsertAt@CPtrArray@@QAEXHHH@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void PtrArraySetSize(CPtrArray* p0, int p1, int p2);
@@ -87,7 +87,7 @@ internal unsafe partial class Module1
 	public static extern unsafe int WndAttach(CWnd* p0, HWND__* p1);
 
 	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "??Y@YGAAVCString@@AAV0@PBD@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
-	public static extern unsafe ATL.w* StringConstruct(ATL.w* p0, ATL.w* p1);
+	public static extern unsafe ATL.CStringT* StringConstruct(ATL.CStringT* p0, ATL.CStringT* p1);
 
 	[DllImport("version.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "VerQueryValueA", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int VerQueryValueA(void* p0, sbyte* p1, void** p2, uint* p3);
@@ -111,7 +111,7 @@ internal unsafe partial class Module1
 	public static extern void Sleep(uint p0);
 
 	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?Lookup@CMapStringToString@@QBEHPBDAAVCString@@@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
-	public static extern unsafe int MapStringLookup(CMapStringToString* p0, sbyte* p1, ATL.w* p2);
+	public static extern unsafe int MapStringLookup(CMapStringToString* p0, sbyte* p1, ATL.CStringT* p2);
 
 	[DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "atoi", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int atoi(sbyte* p0);
@@ -120,25 +120,25 @@ internal unsafe partial class Module1
 	public static extern int isdigit(int p0);
 
 	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "??YCString@@QAEAAV0@PBD@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
-	public static extern unsafe ATL.w* StringConstruct(ATL.w* p0, sbyte* p1);
+	public static extern unsafe ATL.CStringT* StringConstruct(ATL.CStringT* p0, sbyte* p1);
 
 	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?AllocBuffer@CString@@QBEPADH@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
-	public static extern unsafe sbyte* SimpleStringGetString(ATL.x* p0);
+	public static extern unsafe sbyte* SimpleStringGetString(ATL.CSimpleStringT* p0);
 
 	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?GetLength@CString@@QBEHXZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
-	public static extern unsafe int SimpleStringGetLength(ATL.x* p0);
+	public static extern unsafe int SimpleStringGetLength(ATL.CSimpleStringT* p0);
 
 	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?GetBuffer@CString@@QAEPADH@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
-	public static extern unsafe sbyte* SimpleStringGetBuffer(ATL.x* p0, int p1);
+	public static extern unsafe sbyte* SimpleStringGetBuffer(ATL.CSimpleStringT* p0, int p1);
 
 	[DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "strlen", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int StringLength(sbyte* p0);
 
 	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "??YCString@@QAEAAV0@PBD@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
-	public static extern unsafe ATL.w* StringAssign(ATL.w* p0, sbyte* p1);
+	public static extern unsafe ATL.CStringT* StringAssign(ATL.CStringT* p0, sbyte* p1);
 
 	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?LookupAndRemove@CMapStringToString@@QAEHPBDAAVCString@@@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
-	public static extern unsafe ATL.w* MapStringIndex(CMapStringToString* p0, sbyte* p1);
+	public static extern unsafe ATL.CStringT* MapStringIndex(CMapStringToString* p0, sbyte* p1);
 
 	[DllImport("kernel32.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "GetPrivateProfileStringA", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe uint GetPrivateProfileStringA(sbyte* p0, sbyte* p1, sbyte* p2, sbyte* p3, uint p4, sbyte* p5);
@@ -153,13 +153,13 @@ internal unsafe partial class Module1
 	public static extern void AfxThrowOleException(int p0);
 
 	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "??YCString@@QAEAAV0@PBD@Z", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
-	public static extern unsafe ATL.x* SimpleStringConstruct(ATL.x* p0, ATL.IAtlStringMgr* p1);
+	public static extern unsafe ATL.CSimpleStringT* SimpleStringConstruct(ATL.CSimpleStringT* p0, ATL.IAtlStringMgr* p1);
 
 	[DllImport("mfc140.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "AfxGetStringManager", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe ATL.IAtlStringMgr* AfxGetStringManager();
 
 	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?GetPointer@CPtrArray@@QBEQAPAXXZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
-	public static extern unsafe ATL.w* StringConstruct(ATL.w* p0);
+	public static extern unsafe ATL.CStringT* StringConstruct(ATL.CStringT* p0);
 
 	[DllImport("kernel32.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "GetPrivateProfileSectionNamesA", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe uint GetPrivateProfileSectionNamesA(sbyte* p0, uint p1, sbyte* p2);
@@ -183,10 +183,10 @@ internal unsafe partial class Module1
 	public static extern unsafe void MapStringDestruct(CMapStringToString* p0);
 
 	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "??1CString@@QAE@XZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
-	public static extern unsafe void SimpleStringDestruct(ATL.x* p0);
+	public static extern unsafe void SimpleStringDestruct(ATL.CSimpleStringT* p0);
 
 	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "??1CString@@QAE@XZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
-	public static extern unsafe void StringDestruct(ATL.w* p0);
+	public static extern unsafe void StringDestruct(ATL.CStringT* p0);
 
 	[DllImport("mfc140.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?GetSafeHwnd@CWnd@@QBEPAUHWND__@@XZ", SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), System.Security.SuppressUnmanagedCodeSecurity]
 	public static extern unsafe HWND__* WndGetSafeHwnd(CWnd* p0);
@@ -266,21 +266,21 @@ internal unsafe partial class Module1
 	internal static unsafe CameraSession VideoStreamCtrlGetSession(CVideoStreamCtrl* n)
 	{
 		// Offset 84 holds the GCHandle slot that keeps the managed CameraSession for this control.
-		CameraSession p = SessionRootValue((y*)((long)n + 84));
+		CameraSession p = SessionRootValue((SessionRoot*)((long)n + 84));
 		return p;
 	}
 
 	internal static unsafe void MirasysInit(CMirasysDll* n, sbyte* pszIPAddress, sbyte* pszUserName, sbyte* pszPassword, int nPort)
 	{
-		ConnectionRootGet((z*)((long)n + 4)).Init((IntPtr)pszIPAddress, (IntPtr)pszUserName, (IntPtr)pszPassword, nPort);
+		ConnectionRootGet((ConnectionRoot*)((long)n + 4)).Init((IntPtr)pszIPAddress, (IntPtr)pszUserName, (IntPtr)pszPassword, nPort);
 	}
 
 	internal static unsafe int MirasysGetMaxCamera(CMirasysDll* n)
 	{
 		int result;
-		if (ConnectionRootGet((z*)((long)n + 4)).IsOnline())
+		if (ConnectionRootGet((ConnectionRoot*)((long)n + 4)).IsOnline())
 		{
-			result = ConnectionRootGet((z*)((long)n + 4)).GetMaxCamera();
+			result = ConnectionRootGet((ConnectionRoot*)((long)n + 4)).GetMaxCamera();
 		}
 		else
 		{
@@ -293,7 +293,7 @@ internal unsafe partial class Module1
 
 	internal static unsafe void MirasysCloseLiveSession(CMirasysDll* n, int hSession)
 	{
-		ie(n, hSession);
+		MirasysCloseSession(n, hSession);
 	}
 
 	internal static unsafe void MirasysPtzGotoPreset(CMirasysDll* n, int hLiveSession, int nPreset)
@@ -303,7 +303,7 @@ internal unsafe partial class Module1
 
 	internal static unsafe void MirasysClosePlaybackSession(CMirasysDll* n, int hPlayBackSession)
 	{
-		ie(n, hPlayBackSession);
+		MirasysCloseSession(n, hPlayBackSession);
 	}
 
 	internal static unsafe void MapProfileDestruct(CMapProfile* n)
@@ -319,7 +319,7 @@ internal unsafe partial class Module1
 
 	internal static unsafe AFX_MSGMAP* VideoStreamCtrlGetMessageMap(CVideoStreamCtrl* n)
 	{
-		AFX_MSGMAP* p = ho();
+		AFX_MSGMAP* p = VideoStreamCtrlGetThisMessageMap();
 		return p;
 	}
 
@@ -344,7 +344,7 @@ internal unsafe partial class Module1
 		// Width is right - left and height is bottom - top, read from the RECT at offsets 0, 4, 8
 		// and 12. Example: {10, 20, 330, 260} gives 320 x 240.
 		System.Drawing.Size p = new System.Drawing.Size(*(int*)((long)pRect + 8) - *(int*)pRect, *(int*)((long)pRect + 12) - *(int*)((long)pRect + 4));
-		SessionRootDereference((y*)((long)n + 84)).Refresh(p);
+		SessionRootDereference((SessionRoot*)((long)n + 84)).Refresh(p);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -573,7 +573,7 @@ internal unsafe partial class Module1
 		{
 			// The channel is opened only to make it ready for later PTZ calls; the result is
 			// always false whatever happens.
-			MirasysGetSession(n, hLiveSession).PTZ_GetChannel(ConnectionRootGet((z*)((long)n + 4)).GetGwConnection());
+			MirasysGetSession(n, hLiveSession).PTZ_GetChannel(ConnectionRootGet((ConnectionRoot*)((long)n + 4)).GetGwConnection());
 		}
 		catch (NullReferenceException ex)
 		{
@@ -599,7 +599,7 @@ internal unsafe partial class Module1
 	{
 		try
 		{
-			MirasysGetSession(n, hLiveSession).PTZ_GetChannel(ConnectionRootGet((z*)((long)n + 4)).GetGwConnection()).Stop();
+			MirasysGetSession(n, hLiveSession).PTZ_GetChannel(ConnectionRootGet((ConnectionRoot*)((long)n + 4)).GetGwConnection()).Stop();
 		}
 		catch (NullReferenceException ex)
 		{
@@ -615,13 +615,13 @@ internal unsafe partial class Module1
 			session = MirasysGetSession(n, hLiveSession);
 			if (bZoom)
 			{
-				// Every PTZ command passes hj(session.m_nCamera) as its second argument, always
-				// worked out from the session's camera number.
-				session.PTZ_GetChannel(ConnectionRootGet((z*)((long)n + 4)).GetGwConnection()).ZoomIn(hj(session.m_nCamera));
+				// Every PTZ command passes GetPtzSpeed(session.m_nCamera) as its second argument,
+				// always worked out from the session's camera number.
+				session.PTZ_GetChannel(ConnectionRootGet((ConnectionRoot*)((long)n + 4)).GetGwConnection()).ZoomIn(GetPtzSpeed(session.m_nCamera));
 			}
 			else
 			{
-				session.PTZ_GetChannel(ConnectionRootGet((z*)((long)n + 4)).GetGwConnection()).ZoomOut(hj(session.m_nCamera));
+				session.PTZ_GetChannel(ConnectionRootGet((ConnectionRoot*)((long)n + 4)).GetGwConnection()).ZoomOut(GetPtzSpeed(session.m_nCamera));
 			}
 		}
 		catch (NullReferenceException ex)
@@ -638,11 +638,11 @@ internal unsafe partial class Module1
 			session = MirasysGetSession(n, hLiveSession);
 			if (bFar)
 			{
-				session.PTZ_GetChannel(ConnectionRootGet((z*)((long)n + 4)).GetGwConnection()).FocusFar(hj(session.m_nCamera));
+				session.PTZ_GetChannel(ConnectionRootGet((ConnectionRoot*)((long)n + 4)).GetGwConnection()).FocusFar(GetPtzSpeed(session.m_nCamera));
 			}
 			else
 			{
-				session.PTZ_GetChannel(ConnectionRootGet((z*)((long)n + 4)).GetGwConnection()).FocusNear(hj(session.m_nCamera));
+				session.PTZ_GetChannel(ConnectionRootGet((ConnectionRoot*)((long)n + 4)).GetGwConnection()).FocusNear(GetPtzSpeed(session.m_nCamera));
 			}
 		}
 		catch (NullReferenceException ex)
@@ -662,19 +662,19 @@ internal unsafe partial class Module1
 			switch (cMode)
 			{
 				case 0:
-					session.PTZ_GetChannel(ConnectionRootGet((z*)((long)n + 4)).GetGwConnection()).Stop();
+					session.PTZ_GetChannel(ConnectionRootGet((ConnectionRoot*)((long)n + 4)).GetGwConnection()).Stop();
 					break;
 				case 1:
-					session.PTZ_GetChannel(ConnectionRootGet((z*)((long)n + 4)).GetGwConnection()).Move((Mirasys.Clients.Gateway.SDK.Recorder.MotionDirection)2, hj(session.m_nCamera));
+					session.PTZ_GetChannel(ConnectionRootGet((ConnectionRoot*)((long)n + 4)).GetGwConnection()).Move((Mirasys.Clients.Gateway.SDK.Recorder.MotionDirection)2, GetPtzSpeed(session.m_nCamera));
 					break;
 				case 2:
-					session.PTZ_GetChannel(ConnectionRootGet((z*)((long)n + 4)).GetGwConnection()).Move((Mirasys.Clients.Gateway.SDK.Recorder.MotionDirection)3, hj(session.m_nCamera));
+					session.PTZ_GetChannel(ConnectionRootGet((ConnectionRoot*)((long)n + 4)).GetGwConnection()).Move((Mirasys.Clients.Gateway.SDK.Recorder.MotionDirection)3, GetPtzSpeed(session.m_nCamera));
 					break;
 				case 4:
-					session.PTZ_GetChannel(ConnectionRootGet((z*)((long)n + 4)).GetGwConnection()).Move((Mirasys.Clients.Gateway.SDK.Recorder.MotionDirection)0, hj(session.m_nCamera));
+					session.PTZ_GetChannel(ConnectionRootGet((ConnectionRoot*)((long)n + 4)).GetGwConnection()).Move((Mirasys.Clients.Gateway.SDK.Recorder.MotionDirection)0, GetPtzSpeed(session.m_nCamera));
 					break;
 				case 8:
-					session.PTZ_GetChannel(ConnectionRootGet((z*)((long)n + 4)).GetGwConnection()).Move((Mirasys.Clients.Gateway.SDK.Recorder.MotionDirection)1, hj(session.m_nCamera));
+					session.PTZ_GetChannel(ConnectionRootGet((ConnectionRoot*)((long)n + 4)).GetGwConnection()).Move((Mirasys.Clients.Gateway.SDK.Recorder.MotionDirection)1, GetPtzSpeed(session.m_nCamera));
 					break;
 			}
 		}
@@ -692,7 +692,7 @@ internal unsafe partial class Module1
 			presetName = MirasysGetPresetName(n, _session.m__camera, nPreset);
 			if (presetName != null)
 			{
-				_session.PTZ_GetChannel(ConnectionRootGet((z*)((long)n + 4)).GetGwConnection()).Preset(presetName);
+				_session.PTZ_GetChannel(ConnectionRootGet((ConnectionRoot*)((long)n + 4)).GetGwConnection()).Preset(presetName);
 				// This text is stored on the session for its window to draw. The redraw below asks
 				// the window to repaint now rather than on its next timer or paint.
 				_session.m__sActionInProgress = "Loading " + presetName + " ...";
@@ -715,7 +715,7 @@ internal unsafe partial class Module1
 		{
 			try
 			{
-				Mirasys.Clients.Gateway.SDK.Recorder.CameraNode camera = ConnectionRootGet((z*)((long)n + 4)).GetCameraNode(nCamera);
+				Mirasys.Clients.Gateway.SDK.Recorder.CameraNode camera = ConnectionRootGet((ConnectionRoot*)((long)n + 4)).GetCameraNode(nCamera);
 				if ((object)camera != null)
 				{
 					// The camera-based entry takes a zero-based preset index, while preset names
@@ -725,7 +725,7 @@ internal unsafe partial class Module1
 					{
 						// A PTZ channel is made directly from the recorder service because no open
 						// session holds one for this camera.
-						Mirasys.Clients.Gateway.SDK.Recorder.PtzCameraChannel channel = ConnectionRootGet((z*)((long)n + 4)).GetGwConnection().SessionContext.RecorderService.CreatePtzCameraChannel((Mirasys.Clients.Gateway.SDK.Recorder.PtzCameraNode)camera);
+						Mirasys.Clients.Gateway.SDK.Recorder.PtzCameraChannel channel = ConnectionRootGet((ConnectionRoot*)((long)n + 4)).GetGwConnection().SessionContext.RecorderService.CreatePtzCameraChannel((Mirasys.Clients.Gateway.SDK.Recorder.PtzCameraNode)camera);
 						channel.Preset(presetName);
 					}
 				}
@@ -819,7 +819,7 @@ internal unsafe partial class Module1
 	}
 
 	[System.Diagnostics.DebuggerStepThrough]
-	internal static unsafe y* SessionRootConstruct(y* n)
+	internal static unsafe SessionRoot* SessionRootConstruct(SessionRoot* n)
 	{
 		// A GCHandle with a null target is made up front so Assign can later only swap the target.
 		// Its integer value lives in the native field, which keeps the managed object reachable
@@ -830,7 +830,7 @@ internal unsafe partial class Module1
 	}
 
 	[System.Diagnostics.DebuggerStepThrough]
-	internal static unsafe void SessionRootDestruct(y* n)
+	internal static unsafe void SessionRootDestruct(SessionRoot* n)
 	{
 		// Free must run exactly once per Construct; the slot is zeroed afterwards so a stale
 		// handle value is not reused.
@@ -840,7 +840,7 @@ internal unsafe partial class Module1
 	}
 
 	[System.Diagnostics.DebuggerStepThrough]
-	internal static unsafe y* SessionRootAssign(y* n, CameraSession t)
+	internal static unsafe SessionRoot* SessionRootAssign(SessionRoot* n, CameraSession t)
 	{
 		GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)n);
 		// Changing Target keeps the same handle, so the native slot needs no update.
@@ -848,7 +848,7 @@ internal unsafe partial class Module1
 		return n;
 	}
 
-	internal static unsafe CameraSession SessionRootValue(y* n)
+	internal static unsafe CameraSession SessionRootValue(SessionRoot* n)
 	{
 		CameraSession p;
 		GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)n);
@@ -858,7 +858,7 @@ internal unsafe partial class Module1
 		return p;
 	}
 
-	internal static unsafe CameraSession SessionRootDereference(y* n)
+	internal static unsafe CameraSession SessionRootDereference(SessionRoot* n)
 	{
 		CameraSession p;
 		GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)n);
@@ -867,7 +867,7 @@ internal unsafe partial class Module1
 	}
 
 	[System.Diagnostics.DebuggerStepThrough]
-	internal static unsafe z* ConnectionRootConstruct(z* n)
+	internal static unsafe ConnectionRoot* ConnectionRootConstruct(ConnectionRoot* n)
 	{
 		var p = (IntPtr)System.Runtime.InteropServices.GCHandle.Alloc((object)null);
 		*(int*)n = (int)p;
@@ -875,7 +875,7 @@ internal unsafe partial class Module1
 	}
 
 	[System.Diagnostics.DebuggerStepThrough]
-	internal static unsafe void ConnectionRootDestruct(z* n)
+	internal static unsafe void ConnectionRootDestruct(ConnectionRoot* n)
 	{
 		GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)n);
 		gCHandle.Free();
@@ -883,14 +883,14 @@ internal unsafe partial class Module1
 	}
 
 	[System.Diagnostics.DebuggerStepThrough]
-	internal static unsafe z* ConnectionRootAssign(z* n, DVRConnection t)
+	internal static unsafe ConnectionRoot* ConnectionRootAssign(ConnectionRoot* n, DVRConnection t)
 	{
 		GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)n);
 		gCHandle.Target = t;
 		return n;
 	}
 
-	internal static unsafe DVRConnection ConnectionRootGet(z* n)
+	internal static unsafe DVRConnection ConnectionRootGet(ConnectionRoot* n)
 	{
 		DVRConnection p;
 		GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)n);
@@ -898,7 +898,7 @@ internal unsafe partial class Module1
 		return p;
 	}
 
-	internal static unsafe int StrCat(a.aa* _Dest, sbyte* _Source)
+	internal static unsafe int StrCat(PathBuffer* _Dest, sbyte* _Source)
 	{
 		// 261 is the destination buffer size given to strcat_s; the buffer behind _Dest must be at
 		// least that large.

@@ -31,8 +31,8 @@ using System.Runtime.InteropServices;
 [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct timeval { }
 [StructLayout(LayoutKind.Sequential, Size = 408)] internal struct WSAData { }
 [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct _CPING { }       // +0 library handle
-[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct y { }             // GCHandle of a CameraSession
-[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct z { }             // GCHandle of a DVRConnection
+[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct SessionRoot { }    // GCHandle of a CameraSession
+[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct ConnectionRoot { } // GCHandle of a DVRConnection
 
 [StructLayout(LayoutKind.Sequential)]
 internal struct tagRECT
@@ -43,15 +43,12 @@ internal struct tagRECT
     public int bottom;
 }
 
-namespace a
-{
-    [StructLayout(LayoutKind.Sequential, Size = 261)] internal struct aa { }       // a path buffer
-}
+[StructLayout(LayoutKind.Sequential, Size = 261)] internal struct PathBuffer { }  // MAX_PATH characters and the terminating null
 
 namespace ATL
 {
-    [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct x { }          // CSimpleString
-    [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct w { }          // CString
+    [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct CSimpleStringT { }
+    [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct CStringT { }
     [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct IAtlStringMgr { }
     [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct CTime { }
 
