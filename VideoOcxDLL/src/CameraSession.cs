@@ -112,7 +112,7 @@ internal partial class CameraSession
 
     public void OnVideoFrame(object aSource, VideoFrameEventArgs aFrameArgs)
     {
-        if (aFrameArgs.Fourcc != 0x4745504Au) // "JPEG"
+        if (aFrameArgs.Fourcc != FOURCC.JPEG)
         {
             System.Diagnostics.Trace.WriteLine("Mirasys image format " + FOURCC.ToString(aFrameArgs.Fourcc) + " not handled");
             return;

@@ -350,10 +350,10 @@ internal unsafe partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool MirasysIsPtz(CMirasysDll* n, int hLiveSession, int nCamera)
 	{
-		// A camera counts as PTZ only when its node type is 2; nCamera is not used, and the live
+		// A camera counts as PTZ only when its node type is PTZ_CAMERA; nCamera is not used, and the live
 		// session handle alone decides. An unknown handle makes the lookup return null and this
 		// line throws NullReferenceException.
-		bool result = MirasysGetSession(n, hLiveSession).m__camera.NodeType == (Mirasys.Clients.Gateway.SDK.Recorder.NodeType)2;
+		bool result = MirasysGetSession(n, hLiveSession).m__camera.NodeType == Mirasys.Clients.Gateway.SDK.Recorder.NodeType.PTZ_CAMERA;
 		return result;
 	}
 
@@ -422,9 +422,9 @@ internal unsafe partial class Module1
 		if (_session != null)
 		{
 			Mirasys.Clients.Gateway.SDK.Recorder.VideoStreamingGroup group = _session.m__group;
-			// Only a streaming group of type 0 is treated as playback. Live groups yield null, so
+			// Only a playback group is returned. Live groups yield null, so
 			// every playback call on a live handle returns without acting.
-			if (group.StreamingGroupType == (Mirasys.Clients.Gateway.SDK.Recorder.StreamingGroupType)0)
+			if (group.StreamingGroupType == Mirasys.Clients.Gateway.SDK.Recorder.StreamingGroupType.VIDEO_PLAYBACK_GROUP)
 			{
 				return (Mirasys.Clients.Gateway.SDK.Recorder.VideoPlaybackGroup)group;
 			}
@@ -461,7 +461,7 @@ internal unsafe partial class Module1
 	{
 		CameraSession session = null;
 		Mirasys.Clients.Gateway.SDK.Recorder.VideoPlaybackGroup group = MirasysGetPlaybackGroup(n, hPlayBackSession, ref session);
-		if ((object)group == null)
+		if (group == null)
 		{
 			return;
 		}
@@ -476,7 +476,7 @@ internal unsafe partial class Module1
 	{
 		CameraSession session = null;
 		Mirasys.Clients.Gateway.SDK.Recorder.VideoPlaybackGroup group = MirasysGetPlaybackGroup(n, hPlayBackSession, ref session);
-		if ((object)group == null)
+		if (group == null)
 		{
 			return;
 		}
@@ -489,7 +489,7 @@ internal unsafe partial class Module1
 	{
 		CameraSession session = null;
 		Mirasys.Clients.Gateway.SDK.Recorder.VideoPlaybackGroup group = MirasysGetPlaybackGroup(n, hPlayBackSession, ref session);
-		if ((object)group == null)
+		if (group == null)
 		{
 			return;
 		}
@@ -502,7 +502,7 @@ internal unsafe partial class Module1
 	{
 		CameraSession session = null;
 		Mirasys.Clients.Gateway.SDK.Recorder.VideoPlaybackGroup group = MirasysGetPlaybackGroup(n, hPlayBackSession, ref session);
-		if ((object)group == null)
+		if (group == null)
 		{
 			return;
 		}
@@ -551,7 +551,7 @@ internal unsafe partial class Module1
 		{
 			session.m_nPlaybackForward = 0;
 		}
-		if ((object)group == null)
+		if (group == null)
 		{
 			return;
 		}
@@ -716,7 +716,7 @@ internal unsafe partial class Module1
 			try
 			{
 				Mirasys.Clients.Gateway.SDK.Recorder.CameraNode camera = ConnectionRootGet((ConnectionRoot*)((long)n + 4)).GetCameraNode(nCamera);
-				if ((object)camera != null)
+				if (camera != null)
 				{
 					// The camera-based entry takes a zero-based preset index, while preset names
 					// are numbered from one; hence the + 1 here and in the session branch below.
