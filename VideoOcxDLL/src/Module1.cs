@@ -259,15 +259,13 @@ internal unsafe partial class Module1
 	{
 		// The CWnd keeps its window handle at offset 32; every wrapper below that calls a Win32
 		// window function reads the same slot.
-		int p = GetSessionId(*(HWND__**)((long)n + 32));
-		return p;
+		return GetSessionId(*(HWND__**)((long)n + 32));
 	}
 
 	internal static unsafe CameraSession VideoStreamCtrlGetSession(CVideoStreamCtrl* n)
 	{
 		// Offset 84 holds the GCHandle slot that keeps the managed CameraSession for this control.
-		CameraSession p = SessionRootValue((SessionRoot*)((long)n + 84));
-		return p;
+		return SessionRootValue((SessionRoot*)((long)n + 84));
 	}
 
 	internal static unsafe void MirasysInit(CMirasysDll* n, sbyte* pszIPAddress, sbyte* pszUserName, sbyte* pszPassword, int nPort)
@@ -313,14 +311,12 @@ internal unsafe partial class Module1
 
 	internal static unsafe sbyte* MapProfileGetPath(CMapProfile* n)
 	{
-		sbyte* p = (sbyte*)((long)n + 28);
-		return p;
+		return (sbyte*)((long)n + 28);
 	}
 
 	internal static unsafe AFX_MSGMAP* VideoStreamCtrlGetMessageMap(CVideoStreamCtrl* n)
 	{
-		AFX_MSGMAP* p = VideoStreamCtrlGetThisMessageMap();
-		return p;
+		return VideoStreamCtrlGetThisMessageMap();
 	}
 
 	/// <summary>
@@ -343,8 +339,8 @@ internal unsafe partial class Module1
 	{
 		// Width is right - left and height is bottom - top, read from the RECT at offsets 0, 4, 8
 		// and 12. Example: {10, 20, 330, 260} gives 320 x 240.
-		System.Drawing.Size p = new System.Drawing.Size(*(int*)((long)pRect + 8) - *(int*)pRect, *(int*)((long)pRect + 12) - *(int*)((long)pRect + 4));
-		SessionRootDereference((SessionRoot*)((long)n + 84)).Refresh(p);
+		System.Drawing.Size size = new System.Drawing.Size(*(int*)((long)pRect + 8) - *(int*)pRect, *(int*)((long)pRect + 12) - *(int*)((long)pRect + 4));
+		SessionRootDereference((SessionRoot*)((long)n + 84)).Refresh(size);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -353,8 +349,7 @@ internal unsafe partial class Module1
 		// A camera counts as PTZ only when its node type is PTZ_CAMERA; nCamera is not used, and the live
 		// session handle alone decides. An unknown handle makes the lookup return null and this
 		// line throws NullReferenceException.
-		bool result = MirasysGetSession(n, hLiveSession).m__camera.NodeType == Mirasys.Clients.Gateway.SDK.Recorder.NodeType.PTZ_CAMERA;
-		return result;
+		return MirasysGetSession(n, hLiveSession).m__camera.NodeType == Mirasys.Clients.Gateway.SDK.Recorder.NodeType.PTZ_CAMERA;
 	}
 
 	internal static unsafe void MirasysResizeLiveSession(CMirasysDll* n, int hLiveSession, tagRECT* pRect)
@@ -925,8 +920,7 @@ internal unsafe partial class Module1
 
 	internal static unsafe ATL.COleDateTime.DateTimeStatus OleDateTimeGetStatus(ATL.COleDateTime* n)
 	{
-		ATL.COleDateTime.DateTimeStatus p = (ATL.COleDateTime.DateTimeStatus)(*(int*)((long)n + 8));
-		return p;
+		return (ATL.COleDateTime.DateTimeStatus)(*(int*)((long)n + 8));
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -952,8 +946,7 @@ internal unsafe partial class Module1
 		{
 			AfxThrowInvalidArgException();
 		}
-		void** p = (void**)(*(long*)((long)n + 8) + nIndex * sizeof(void*));
-		return p;
+		return (void**)(*(long*)((long)n + 8) + nIndex * sizeof(void*));
 	}
 
 	internal static unsafe void** PtrArrayIndex(CPtrArray* n, int nIndex)
@@ -964,8 +957,7 @@ internal unsafe partial class Module1
 
 	internal static unsafe int PtrArrayGetSize(CPtrArray* n)
 	{
-		int p = *(int*)((long)n + 16);
-		return p;
+		return *(int*)((long)n + 16);
 	}
 
 	internal static unsafe void* Allocate(uint nSize)
@@ -976,14 +968,12 @@ internal unsafe partial class Module1
 
 	internal static unsafe int RectWidth(CRect* n)
 	{
-		int p = *(int*)((long)n + 8) - *(int*)n;
-		return p;
+		return *(int*)((long)n + 8) - *(int*)n;
 	}
 
 	internal static unsafe int RectHeight(CRect* n)
 	{
-		int p = *(int*)((long)n + 12) - *(int*)((long)n + 4);
-		return p;
+		return *(int*)((long)n + 12) - *(int*)((long)n + 4);
 	}
 
 	internal static unsafe CRect* RectToPointer(CRect* n)
@@ -993,8 +983,7 @@ internal unsafe partial class Module1
 
 	internal static unsafe int WndKillTimer(CWnd* n, uint nIDEvent)
 	{
-		int p = KillTimer(*(HWND__**)((long)n + 32), nIDEvent);
-		return p;
+		return KillTimer(*(HWND__**)((long)n + 32), nIDEvent);
 	}
 
 	internal static unsafe void WndOnTimer(CWnd* n, uint nIDEvent)
