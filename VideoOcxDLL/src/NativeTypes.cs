@@ -43,7 +43,7 @@ internal struct tagRECT
     public int bottom;
 }
 
-[StructLayout(LayoutKind.Sequential, Size = 261)] internal struct PathBuffer { }  // MAX_PATH characters and the terminating null
+[StructLayout(LayoutKind.Sequential, Size = 261)] internal struct PathBuffer { }  // a path buffer, StrCat's destination
 
 namespace ATL
 {
